@@ -55,9 +55,11 @@ public class Main : MonoBehaviour {
 				}if(PlayerPrefs.GetInt("Levelnumber")>=7 && PlayerPrefs.GetInt("Levelnumber")<=15){
 					LevelPanels[1].SetActive(true);
 					LevelPanels[0].SetActive(false);
+					levno = 1;
 				}if(PlayerPrefs.GetInt("Levelnumber")>15){
 					LevelPanels[2].SetActive(true);
 					LevelPanels[0].SetActive(false);
+					levno = 2;
 				}
 			}
 			// LockNumber is only ever raised to Levelnumber and never lowered, so replaying an

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 public class ParkingArea : MonoBehaviour {
 	public GameObject LevelComplete,Parkingtime,ParkingAlram;
 	public Slider Parkingsld;
+	private float speed = 20f;
 
 	void Start () {
 		
@@ -11,7 +12,11 @@ public class ParkingArea : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		
+		// While the parking timer shows, the slider counts down 20 a second: from 100 the win
+		// comes after about 5 s inside.
+		if (Parkingtime.activeSelf) {
+			Parkingsld.value -= speed * Time.deltaTime;
+		}
 	}
 
 	/// <summary>

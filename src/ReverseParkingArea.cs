@@ -4,6 +4,7 @@ using UnityEngine.UI;
 public class ReverseParkingArea : MonoBehaviour {
 	public GameObject LevelComplete,Parkingtime,ParkingAlram;
 	public Slider Parkingsld;
+	private float speed = 20f;
 
 	// Use this for initialization
 	void Start () {
@@ -12,7 +13,11 @@ public class ReverseParkingArea : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		
+		// While the parking timer shows, the slider counts down 20 a second: from 100 the win
+		// comes after about 5 s inside.
+		if (Parkingtime.activeSelf) {
+			Parkingsld.value -= speed * Time.deltaTime;
+		}
 	}
 
 	public void OnTriggerEnter(Collider other){
