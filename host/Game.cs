@@ -67,6 +67,8 @@ public class Game {
 	}
 
 	void Load(int index) {
+		if (seen != null)
+			PrintChanges();
 		GameObject.all.Clear();
 		buttons.Clear();
 		views.Clear();
@@ -303,7 +305,8 @@ public class Game {
 	};
 
 	Dictionary<string, string> State() {
-		var state = new Dictionary<string, string> { ["timeScale"] = $"{Time.timeScale}", ["volume"] = $"{AudioListener.volume}" };
+		var state = new Dictionary<string, string> { ["timeScale"] = $"{Time.timeScale}", ["volume"] = $"{AudioListener.volume}",
+			["steering wheel"] = $"{RCC_Settings.instance.useSteeringWheelForSteering}", ["tilt"] = $"{RCC_Settings.instance.useAccelerometerForSteering}" };
 		foreach (var pref in PlayerPrefs.values)
 			state["PlayerPrefs " + pref.Key] = $"{pref.Value}";
 		if (eye != null)

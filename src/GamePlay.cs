@@ -71,9 +71,10 @@ public class GamePlay : MonoBehaviour {
     void Start () {
         CameraMain.SetActive(true);
         Player = GameObject.FindGameObjectWithTag("Player").transform;
-        // The session always starts in steering-wheel mode with tiltmode false, so the button
-        // toggle starts in step with the setting.
+        // The session always starts in steering-wheel mode with tilt off and tiltmode false, so the
+        // button toggle starts in step with the setting.
         RCC_Settings.instance.useSteeringWheelForSteering = true;
+        RCC_Settings.instance.useAccelerometerForSteering = false;
         // The button shows the mode it will switch to, not the current one.
         changebt.image.sprite = tilt;
         tiltmode = false;
@@ -240,7 +241,7 @@ public class GamePlay : MonoBehaviour {
         {
             LevelFailed.SetActive(true);
             // Time.timeScale persists across scene loads, so every exit path below resets it;
-            // Retry also restores the volume muted here.
+            // Retry and Home also restore the volume muted here.
             Time.timeScale = 0f;
             AudioListener.volume = 0;
         }
@@ -249,6 +250,8 @@ public class GamePlay : MonoBehaviour {
     public void Home()
     {
         Time.timeScale = 1;
+        // A failure mutes the listener; this restores the volume that the sound setting asks for.
+        AudioListener.volume = Main.soundctrl ? 0 : 1;
         // With levestrt false, the Loading scene shows its panel for 6 s and then opens MainMenu.
         Loading.levestrt = false;
         SceneManager.LoadScene("Loading");

@@ -47,9 +47,11 @@ public class Main : MonoBehaviour {
 
 		// LevNext is static, so it keeps its value across scene loads. When set, the menu opens on
 		// level selection at the page holding Levelnumber: below 7 is page 0, 7 to 15 is page 1,
-		// above 15 is page 2. For example, Levelnumber 9 shows page 1.
+		// above 15 is page 2. For example, Levelnumber 9 shows page 1. It is cleared here, so only
+		// the menu opened by Next starts there.
 		if(LevNext==true){
 			Cam =LevelSelection;
+			LevNext = false;
 			if(PlayerPrefs.GetInt("Levelnumber")<7){
 				LevelPanels[0].SetActive(true);
 				}if(PlayerPrefs.GetInt("Levelnumber")>=7 && PlayerPrefs.GetInt("Levelnumber")<=15){

@@ -292,8 +292,10 @@ public class GameTests {
 
 	[Fact]
 	public void HomeGoesThroughLoadingToMainMenu() {
-		Assert.Contains("scene Loading", Level(0, 0, "Home"));
+		// After a failure muted the listener, the menu has the volume of the sound setting.
+		Assert.Contains("scene Loading", Level(0, 0, "hit FinishLevel", "hit FinishLevel", "hit FinishLevel", "Home"));
 		Assert.Contains("scene MainMenu", Run("wait 6"));
+		Assert.Equal((1, 1), (Time.timeScale, AudioListener.volume));
 	}
 
 	[Fact]
@@ -308,6 +310,9 @@ public class GameTests {
 		Level(0, 0, "ChnageController");
 		Assert.Equal((false, true, "Streeing"), (RCC_Settings.instance.useSteeringWheelForSteering, RCC_Settings.instance.useAccelerometerForSteering, SpriteOf("changebt")));
 		Run("ChnageController");
+		Assert.Equal((true, false, "tilt"), (RCC_Settings.instance.useSteeringWheelForSteering, RCC_Settings.instance.useAccelerometerForSteering, SpriteOf("changebt")));
+		// A restart in tilt mode starts again on the steering wheel alone.
+		Run("ChnageController", "Restart", "wait 1");
 		Assert.Equal((true, false, "tilt"), (RCC_Settings.instance.useSteeringWheelForSteering, RCC_Settings.instance.useAccelerometerForSteering, SpriteOf("changebt")));
 	}
 
