@@ -235,7 +235,7 @@ public class GamePlay : MonoBehaviour {
         timeleft -= Time.deltaTime;
         // The format "0" rounds, so 349.6 shows as 350 and the display reads 0 only once under
         // 0.5.
-        timerBar.text = string.Empty + timeleft.ToString("0");
+        timerBar.text = timeleft.ToString("0");
 
         if (timeleft <= 0)
         {
