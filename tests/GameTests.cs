@@ -1,4 +1,4 @@
-// The jobs of the game, each run by typed commands through the host's own scenes.
+// What the game does, each run by typed commands through the host's own scenes.
 using System;
 using System.IO;
 using System.Linq;
